@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.IO;
+
+public class DataSaver
+{
+    /// <summary>
+    /// Argument order matches the PlayerData constructor: health, sword, scene, x, y, loaded,
+    /// start.
+    /// </summary>
+    public void SavePlayer(int h, int s, string sc, float x, float y, bool l, bool st)
+    {
+        string path = Application.persistentDataPath + "/PlayerData.data";
+
+        PlayerData data = new PlayerData(h, s, sc, x, y, l, st);
+
+        // Each save overwrites the whole file with the JSON of one PlayerData.
+        File.WriteAllText(path, JsonUtility.ToJson(data));
+    }
+
+    public PlayerData LoadPlayer()
+    {
+        string path = Application.persistentDataPath + "/PlayerData.data";
+        if(File.Exists(path))
+        {
+            string json = File.ReadAllText(path);
+
+            PlayerData data = JsonUtility.FromJson<PlayerData>(json);
+
+            return data;
+        }
+        else
+        {
+            Debug.LogError("Save file not found in " + path);
+            // Callers dereference the result straight away, so a missing file fails in the caller.
+            return null;
+        }
+    }
+
+    public void ResetData()
+    {
+        string path = Application.persistentDataPath + "/PlayerData.data";
+        // New-game defaults: 300 health, an empty sword bar, the Forest spawn point, and loaded
+        // and start both false.
+        PlayerData data = new PlayerData(300, 0, "Forest", -105.25f, -9.28f, false, false);
+
+        File.WriteAllText(path, JsonUtility.ToJson(data));
+    }
+}
