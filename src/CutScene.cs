@@ -5,15 +5,17 @@ using UnityEngine.SceneManagement;
 
 public class CutScene
 {
-    public IEnumerator InitCutScene()
+    public IEnumerator InitCutScene(GameObject menu)
     {
-        // LoadScene unloads the current scene, which would stop a coroutine started by an object
-        // in it.
+        // LoadScene unloads the current scene and stops the coroutines of its objects, so the menu
+        // running this one is kept until the first level has loaded.
+        Object.DontDestroyOnLoad(menu);
         SceneManager.LoadScene("InitCutScene");
 
         // The opening cutscene is held for a fixed 76 seconds before the first level loads.
         yield return new WaitForSeconds(76);
 
         SceneManager.LoadScene("Forest");
+        Object.Destroy(menu);
     }
 }

@@ -43,9 +43,8 @@ public class Menu : MonoBehaviour
         if (!data.LoadPlayer().start)
         {
             data.SavePlayer(data.LoadPlayer().health, data.LoadPlayer().sword, data.LoadPlayer().scene, data.LoadPlayer().x, data.LoadPlayer().y, false, true);
-            // The coroutine belongs to this Menu and dies when the cutscene scene unloads it, so
-            // the later Forest load relies on the menu surviving that load.
-            StartCoroutine(cut.InitCutScene());
+            // The coroutine belongs to this Menu, which the cutscene keeps until Forest loads.
+            StartCoroutine(cut.InitCutScene(gameObject));
         }
         else if(data.LoadPlayer().start)
         {
