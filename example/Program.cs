@@ -57,15 +57,7 @@ public static class Program
         {
             var method = target?.GetType().GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (method == null) continue;
-            var args = method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            try
-            {
-                method.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
-            }
+            Engine.Send(target, words[0], method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
             return true;
         }
         return false;

@@ -76,7 +76,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a script's method by name; what it throws is logged and the loop goes on.</summary>
-        internal static void Send(MonoBehaviour script, string method, params object[] args)
+        public static void Send(MonoBehaviour script, string method, params object[] args)
         {
             try
             {
