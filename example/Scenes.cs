@@ -52,8 +52,8 @@ public static class Scenes
                 Exit(262, "Castle");
                 break;
             case "Castle":
-                var hero = Level(0);
                 Solid(Make("Door", 6, -9, tag: "Door"), 1, 2);
+                var hero = Level(0);
                 Enemy("Ghost", -15, -7).GetComponent<Rigidbody2D>().gravityScale = 0;
                 hero.dialogue = Make("Dialogue", 0, 0);
                 hero.dialogue.SetActive(false);

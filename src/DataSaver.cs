@@ -31,7 +31,6 @@ public class DataSaver
         else
         {
             Debug.LogError("Save file not found in " + path);
-            // Callers dereference the result straight away, so a missing file fails in the caller.
             return null;
         }
     }

@@ -65,9 +65,7 @@ public class EnemyController : MonoBehaviour
                     walk = true;
 
                     Vector2 target = new Vector2(Player.position.x, Player.position.y);
-                    // The step uses fixedDeltaTime even though this runs in Update, so chase speed
-                    // depends on frame rate.
-                    Vector2 newPosition = Vector2.MoveTowards(rb.position, target, speed * Time.fixedDeltaTime);
+                    Vector2 newPosition = Vector2.MoveTowards(rb.position, target, speed * Time.deltaTime);
                     rb.MovePosition(newPosition);
                 }
                 else
@@ -76,7 +74,7 @@ public class EnemyController : MonoBehaviour
 
                     //used to follow the player horizontally
                     Vector2 target = new Vector2(Player.position.x, rb.position.y);
-                    Vector2 newPosition = Vector2.MoveTowards(rb.position, target, speed * Time.fixedDeltaTime);
+                    Vector2 newPosition = Vector2.MoveTowards(rb.position, target, speed * Time.deltaTime);
                     rb.MovePosition(newPosition);
                 }
 

@@ -36,6 +36,9 @@ public class Menu : MonoBehaviour
 
     public void PlayGame()
     {
+        //  No save file: LoadPlayer has logged it and the menu stays
+        if (data.LoadPlayer() == null) return;
+
         //  Load initial player data
         data.SavePlayer(data.LoadPlayer().health, data.LoadPlayer().sword, data.LoadPlayer().scene, data.LoadPlayer().x, data.LoadPlayer().y, false, data.LoadPlayer().start);
 

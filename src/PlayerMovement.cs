@@ -62,8 +62,7 @@ public class PlayerMovement : MonoBehaviour
         swordbar.MaxSword();
         swordbar.SetSword(data.LoadPlayer().sword);
 
-        // Fails when the scene has no EnemyController, since the search result is used directly.
-        enemy = FindObjectOfType<EnemyController>().GetComponent<CapsuleCollider2D>();
+        enemy = FindObjectOfType<EnemyController>()?.GetComponent<CapsuleCollider2D>();
 
         InvokeRepeating("RunSound", 0f, 0.6f);
     }
@@ -288,11 +287,10 @@ public class PlayerMovement : MonoBehaviour
         {
             if(collision.gameObject.tag == "Door")
             {
-                // In the Castle, any collision with something other than the door hides the
-                // dialogue.
                 dialogue.SetActive(true);
             }
-            else
+            // Other contacts hide the dialogue only once the player no longer touches the door.
+            else if (!player.IsTouching(GameObject.FindGameObjectWithTag("Door").GetComponent<Collider2D>()))
             {
                 dialogue.SetActive(false);  
             }

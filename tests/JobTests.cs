@@ -78,6 +78,7 @@ public class JobTests
         Load("MainMenu");
         Run("PlayGame");
         Assert.Contains("Save file not found", log.ToString());
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal("MainMenu", Scene);
         saver.SavePlayer(120, 3, "Castle", 2, -9.28f, false, true);
         Run("PlayGame", "wait 0.5");
