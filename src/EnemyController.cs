@@ -17,7 +17,7 @@ public class EnemyController : MonoBehaviour
     public float attackSpeed = 1f;
 
     int currentHealth;
-    bool check, walk, dead;
+    bool reborn, walk, dead;
     bool isFlipped = false;
 
     void Start()
@@ -38,16 +38,16 @@ public class EnemyController : MonoBehaviour
     void Update()
     {
         //  Enable the enemy to attack the player while the player is in range
-        if (Vector2.Distance(Player.position, transform.position) < 10 && !check)
+        if (Vector2.Distance(Player.position, transform.position) < 10 && !reborn)
         {
             animation.SetTrigger("Reborn");
             FindObjectOfType<AudioManager>().Play("SkeletonReborn");
 
             animation.SetBool("InRange", true);
-            check = true;
+            reborn = true;
         }
 
-        if(check)
+        if(reborn)
         {
             // The player and rigidbody are fetched again every frame while the enemy is awake.
             Player = GameObject.FindGameObjectWithTag("Player").transform;
@@ -135,9 +135,9 @@ public class EnemyController : MonoBehaviour
         {
             // Every player collider in the circle is hit, so a player with several colliders on
             // the layer takes damage more than once.
-            Collider2D[] hitEnemies = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, playerLayer);
+            Collider2D[] hitPlayers = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, playerLayer);
 
-            foreach (Collider2D player in hitEnemies)
+            foreach (Collider2D player in hitPlayers)
             {
                 animation.SetTrigger("Attack");
 

@@ -20,9 +20,9 @@ public class SpikeController : MonoBehaviour
 
     void Attack()
     {
-        Collider2D[] hitEnemies = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, playerLayer);
+        Collider2D[] hitPlayers = Physics2D.OverlapCircleAll(attackPoint.position, attackRange, playerLayer);
 
-        foreach (Collider2D player in hitEnemies)
+        foreach (Collider2D player in hitPlayers)
         {
             //  Damage the player
             player.GetComponent<PlayerMovement>().TakeDamage(attackDamage);
