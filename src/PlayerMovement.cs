@@ -213,7 +213,7 @@ public class PlayerMovement : MonoBehaviour
     }
 
     //  http://wiki.unity3d.com/index.php?title=2dPlatformerTutorial
-    void Move(float move, bool crunch, bool jump)
+    void Move(float move, bool crouch, bool jump)
     {
         m_Rigidbody2D = GetComponent<Rigidbody2D>();
 
