@@ -3,15 +3,11 @@ using System.IO;
 
 public class DataSaver
 {
-    /// <summary>
-    /// Argument order matches the PlayerData constructor: health, sword, scene, x, y, loaded,
-    /// start.
-    /// </summary>
-    public void SavePlayer(int h, int s, string sc, float x, float y, bool l, bool st)
+    public void SavePlayer(int health, int sword, string scene, float x, float y, bool loaded, bool start)
     {
         string path = Application.persistentDataPath + "/PlayerData.data";
 
-        PlayerData data = new PlayerData(h, s, sc, x, y, l, st);
+        PlayerData data = new PlayerData(health, sword, scene, x, y, loaded, start);
 
         // Each save overwrites the whole file with the JSON of one PlayerData.
         File.WriteAllText(path, JsonUtility.ToJson(data));

@@ -19,14 +19,14 @@ public class PlayerData
     public bool loaded;
     public bool start;
 
-    public PlayerData(int h, int s, string sc, float X, float Y, bool l, bool st)
+    public PlayerData(int health, int sword, string scene, float x, float y, bool loaded, bool start)
     {
-        health = h;
-        sword = s;
-        scene = sc;
-        x = X;
-        y = Y;
-        loaded = l;
-        start = st;
+        this.health = health;
+        this.sword = sword;
+        this.scene = scene;
+        this.x = x;
+        this.y = y;
+        this.loaded = loaded;
+        this.start = start;
     }
 }
