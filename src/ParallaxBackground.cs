@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ParallaxBackground : MonoBehaviour
 {
-    float lenght, startpos;
+    float length, startpos;
     public GameObject cam;
     public float parallaxEffect;
 
@@ -10,15 +10,14 @@ public class ParallaxBackground : MonoBehaviour
     void Start()
     {
         startpos = transform.position.x;
-        // lenght is measured here but nothing reads it.
-        lenght = gameObject.GetComponent<SpriteRenderer>().bounds.size.x;
+        // length is measured here but nothing reads it.
+        length = gameObject.GetComponent<SpriteRenderer>().bounds.size.x;
     }
 
     void FixedUpdate()
     {
         // Moves parallaxEffect units per camera unit; for example 0.5 with the camera at x 10
         // shifts the layer 5.
-        float temp = (cam.transform.position.x * parallaxEffect);
-        transform.position = new Vector3(startpos + temp, transform.position.y, transform.position.z);
+        transform.position = new Vector3(startpos + cam.transform.position.x * parallaxEffect, transform.position.y, transform.position.z);
     }
 }
