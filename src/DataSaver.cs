@@ -20,9 +20,7 @@ public class DataSaver
         {
             string json = File.ReadAllText(path);
 
-            PlayerData data = JsonUtility.FromJson<PlayerData>(json);
-
-            return data;
+            return JsonUtility.FromJson<PlayerData>(json);
         }
         else
         {
